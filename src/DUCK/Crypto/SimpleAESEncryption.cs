@@ -1,0 +1,68 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using DUCK.Crypto;
+
+
+namespace DUCK.Crypto
+{
+    public static class SimpleAESEncryption
+    {
+        public struct AESEncryptedText
+        {
+            public string IV;
+            public string EncryptedText;
+        }
+
+        public static AESEncryptedText Encrypt(string plainText, string password)
+        {
+            using (Aes algorithm = Aes.Create())
+            {
+                algorithm.GenerateIV();
+                algorithm.Key = ConvertToKeyBytes(algorithm, password);
+
+                byte[] textBytes = Encoding.UTF8.GetBytes(plainText);
+                ICryptoTransform transform = algorithm.CreateEncryptor();
+                byte[] encryptedBytes = transform.TransformFinalBlock(textBytes, 0, textBytes.Length);
+
+                AESEncryptedText w = new AESEncryptedText();
+                w.IV = Convert.ToBase64String(algorithm.IV);
+                w.EncryptedText = Convert.ToBase64String(encryptedBytes);
+                return w;
+            }
+        }
+
+        public static string Decrypt(AESEncryptedText encryptedText, string password)
+        {
+            return Decrypt(encryptedText.EncryptedText, encryptedText.IV, password);
+        }
+
+        public static string Decrypt(string encryptedText, string iv, string password)
+        {
+            using (Aes algorithm = Aes.Create())
+            {
+                byte[] iv_ = Convert.FromBase64String(iv);
+                byte[] encryptedBytes = Convert.FromBase64String(encryptedText);
+                ICryptoTransform transform = algorithm.CreateDecryptor(ConvertToKeyBytes(algorithm, password), iv_);
+
+                byte[] textBytes = transform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
+                return Encoding.UTF8.GetString(textBytes);
+            }
+        }
+
+        private static byte[] ConvertToKeyBytes(SymmetricAlgorithm algorithm, string password)
+        {
+            algorithm.GenerateKey();
+            byte[] keyBytes = Encoding.UTF8.GetBytes(password);
+            int keySize = algorithm.Key.Length;
+            if (keyBytes.Length != keySize)
+            {
+                byte[] newArray = new byte[keySize];
+                Array.Copy(keyBytes, newArray, Math.Min(keyBytes.Length, newArray.Length));
+                keyBytes = newArray;
+            }
+
+            return keyBytes;
+        }
+    }
+}
