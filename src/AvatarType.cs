@@ -1,0 +1,8 @@
+public enum AvatarType
+{
+    OWL,
+    DOG,
+    FROG,
+    CAT,
+    BEAR
+}

@@ -1,0 +1,7 @@
+public enum StreamOverlayBadgeType
+{
+    FOLLOW,
+    STREAMER,
+    SUBSCRIBER,
+    BITS
+}
