@@ -11,6 +11,8 @@ public class TwitchChat : MonoBehaviour
     public delegate void OnMessageReceivedDelegate(string viewerName, string message);
 
     [SerializeField] private string channelName;
+    [SerializeField] private string chatHost = "irc.chat.twitch.tv";
+    [SerializeField] private int chatPort = 6667;
 
     private string chatUsername = "StreamOverlayCompanion";
     private string password = "oauth:YOUR_OAUTH_TOKEN";
@@ -61,10 +63,10 @@ public class TwitchChat : MonoBehaviour
         int attempt = 0;
         while (true)
         {
-            Debug.Log("TwitchChat Connect: Try to connect to irc.chat.twitch.tv 6667 (attempt " + ++attempt + ")");
+            Debug.Log("TwitchChat Connect: Try to connect to " + chatHost + " " + chatPort + " (attempt " + ++attempt + ")");
             try
             {
-                twitchTcpClient = new TcpClient("irc.chat.twitch.tv", 6667);
+                twitchTcpClient = new TcpClient(chatHost, chatPort);
                 reader = new StreamReader(twitchTcpClient.GetStream());
                 writer = new StreamWriter(twitchTcpClient.GetStream());
                 writer.WriteLine("PASS " + password);
