@@ -41,13 +41,6 @@ public class AvatarColorTests : SceneTest
         return hue;
     }
 
-    private AvatarInterface Spawn(string type)
-    {
-        StreamOverlayCompanionController controller = Find<StreamOverlayCompanionController>("StreamOverlayCompanionController");
-        GameObject prefab = type == "_DUMMY" ? controller.GetAvatarDummyPrefab() : controller.GetAvatarPrefab(type);
-        return UnityEngine.Object.Instantiate(prefab).GetComponent<AvatarInterface>();
-    }
-
     [Fact]
     public void TintsOneMaterialAFrameShiftingTheHue()
     {

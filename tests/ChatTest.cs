@@ -24,7 +24,13 @@ public abstract class ChatTest : SceneTest, IDisposable
 
     protected void Say(string viewer, string message)
     {
-        chat.Send(":" + viewer + "!" + viewer + "@" + viewer + ".tmi.twitch.tv PRIVMSG #streamer :" + message);
+        Deliver(":" + viewer + "!" + viewer + "@" + viewer + ".tmi.twitch.tv PRIVMSG #streamer :" + message);
+    }
+
+    // Sends a line and lets the app read it.
+    protected void Deliver(string line)
+    {
+        chat.Send(line);
         Thread.Sleep(50);
         Frames(2);
     }
