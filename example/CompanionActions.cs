@@ -33,10 +33,10 @@ public class CompanionActions
         {
             case "type":
                 string[] objectAndText = rest.Split(' ', 2);
-                GameObject.Find(objectAndText[0]).GetComponent<InputField>().text = objectAndText.Length > 1 ? objectAndText[1] : "";
+                Find(objectAndText[0]).GetComponent<InputField>().text = objectAndText.Length > 1 ? objectAndText[1] : "";
                 break;
             case "click":
-                Click(GameObject.Find(rest));
+                Click(Find(rest));
                 break;
             case "gui":
                 GUILayout.Press(rest);
@@ -56,7 +56,7 @@ public class CompanionActions
                 break;
             case "send":
                 int split = rest.LastIndexOf(' ');
-                GameObject.Find(rest.Substring(0, split)).SendMessage(rest.Substring(split + 1));
+                Find(rest.Substring(0, split)).SendMessage(rest.Substring(split + 1));
                 break;
             case "wait":
                 Wait = Number(rest);
@@ -73,6 +73,11 @@ public class CompanionActions
                 Console.WriteLine("Unknown action: " + line);
                 break;
         }
+    }
+
+    private static GameObject Find(string name)
+    {
+        return GameObject.Find(name) ?? throw new InvalidOperationException("No active object " + name);
     }
 
     private static float Number(string text)

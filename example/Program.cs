@@ -37,7 +37,14 @@ public static class Program
         {
             while (!actions.Quit && clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out string line))
             {
-                actions.Run(line);
+                try
+                {
+                    actions.Run(line);
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine("Action failed: " + line.Trim() + ": " + exception.Message);
+                }
                 waitUntil = clock.Elapsed.TotalSeconds + actions.Wait;
                 actions.Wait = 0;
             }

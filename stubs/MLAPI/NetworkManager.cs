@@ -67,10 +67,10 @@ namespace MLAPI
             OnClientConnectedCallback?.Invoke(clientId);
         }
 
-        // The server ends a client; for the local client, IsClient and IsConnectedClient turn false.
+        // The server ends a connected client; for the local client, IsClient and IsConnectedClient turn false.
         public void DisconnectClient(ulong clientId)
         {
-            ConnectedClients.Remove(clientId);
+            if (!ConnectedClients.Remove(clientId)) return;
             if (IsClient && clientId == LocalClientId)
             {
                 IsClient = false;
