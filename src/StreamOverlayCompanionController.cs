@@ -156,7 +156,7 @@ public class StreamOverlayCompanionController : MonoBehaviour
 
     public void OnMessageReceived(string viewerName, string message)
     {
-        if (code.Equals(message))
+        if (ownViewerName == "" && code.Equals(message))
         {
             Debug.Log("OnCodeVerified for " + viewerName);
             codePanel.SetActive(false);

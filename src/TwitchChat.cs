@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using UnityEngine;
 
 public class TwitchChat : MonoBehaviour
@@ -15,10 +16,11 @@ public class TwitchChat : MonoBehaviour
     [SerializeField] private int chatPort = 6667;
 
     private string chatUsername = "StreamOverlayCompanion";
-    private string password = "oauth:YOUR_OAUTH_TOKEN";
+    [SerializeField] private string password = "oauth:YOUR_OAUTH_TOKEN";
     private TcpClient twitchTcpClient;
     private StreamReader reader;
     private StreamWriter writer;
+    private Task<string> nextLine;
     private float reconnectTime = 1.0f;
     private OnChatConnectedDelegate onChatConnected;
     private OnMessageReceivedDelegate onMessageReceivedDelegate;
@@ -109,6 +111,7 @@ public class TwitchChat : MonoBehaviour
             writer.Close();
             writer = null;
         }
+        nextLine = null;
     }
 
 
@@ -130,9 +133,12 @@ public class TwitchChat : MonoBehaviour
 
     private void ReadChat()
     {
-        if (twitchTcpClient.Available > 0)
+        // A line that the reader already holds is read at once; one still on its way waits.
+        if (nextLine == null) nextLine = reader.ReadLineAsync();
+        if (nextLine.Status == TaskStatus.RanToCompletion && nextLine.Result != null)
         {
-            string message = reader.ReadLine();
+            string message = nextLine.Result;
+            nextLine = null;
             Debug.Log(message);
 
             if (message.Equals("PING :tmi.twitch.tv"))

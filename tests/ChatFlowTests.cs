@@ -32,6 +32,8 @@ public class ChatFlowTests : ChatTest
         Assert.Equal(new[] { "PASS oauth:YOUR_OAUTH_TOKEN", "NICK StreamOverlayCompanion", "USER StreamOverlayCompanion 8 * :StreamOverlayCompanion", "JOIN #streamer" }, firstLines);
         Deliver("PING :tmi.twitch.tv");
         Assert.Equal("PONG :tmi.twitch.tv", chat.ReadLine());
+        Deliver("PING :tmi.twitch.tv\r\nPING :tmi.twitch.tv");
+        Assert.Equal(new[] { "PONG :tmi.twitch.tv", "PONG :tmi.twitch.tv" }, new[] { chat.ReadLine(), chat.ReadLine() });
     }
 
     [Fact]
@@ -70,6 +72,8 @@ public class ChatFlowTests : ChatTest
         Assert.Null(GameObject.Find("CodePanel"));
         Assert.EndsWith("PRIVMSG #streamer :viewer successfully connected via Stream Overlay Companion.", chat.ReadLine());
         Assert.Contains("Successfully verified code. You will try to connect as viewer.", ToastTexts());
+        Say("mallory", code);
+        Assert.DoesNotContain("Successfully verified code. You will try to connect as mallory.", ToastTexts());
         Seconds(21);
         Assert.Null(GameObject.Find("LoginPanel"));
     }

@@ -7,6 +7,12 @@ using UnityEngine.UI;
 // Joins the chat of channel "streamer" through the login panel, with a ChatListener as the server.
 public abstract class ChatTest : SceneTest, IDisposable
 {
+    // The tests hold a pool thread while they run the frames; the chat's reads complete on others.
+    static ChatTest()
+    {
+        ThreadPool.SetMinThreads(8, 8);
+    }
+
     protected readonly ChatListener chat = new ChatListener();
     protected readonly List<string> firstLines = new List<string>();
     protected string code;
