@@ -110,8 +110,7 @@ public class NetworkPlayer : NetworkBehaviour
                     avatar.localScale = Vector3.one * scale.Value;
                 }
 
-                // This line uses boxCollider, so it must be set whenever avatar is set.
-                boxCollider.transform.localScale = scaleVector;
+                if (boxCollider != null) boxCollider.transform.localScale = scaleVector;
             }
             else
             {

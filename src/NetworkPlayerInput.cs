@@ -96,7 +96,7 @@ public class NetworkPlayerInput : MonoBehaviour
         
         // The world rotation is held at zero, so the collider stays axis-aligned while the body
         // turns.
-        networkPlayer.boxCollider.transform.eulerAngles = Vector3.zero;
+        if (networkPlayer.boxCollider != null) networkPlayer.boxCollider.transform.eulerAngles = Vector3.zero;
     }
 
     private bool RaycastHitHorizontal(Vector3 direction)

@@ -113,6 +113,14 @@ public class PlayerTests : SceneTest
     }
 
     [Fact]
+    public void AnAvatarWithoutABoxColliderRaisesNoErrors()
+    {
+        Object.Destroy(Find<StreamOverlayCompanionController>("StreamOverlayCompanionController").GetAvatarPrefab("DOG").GetComponent<BoxCollider>());
+        Frames(1);
+        Assert.DoesNotContain("Exception", Logged(() => JoinAsClient("me", "DOG")));
+    }
+
+    [Fact]
     public void ABoxAlongsideBlocksThatSideAndLeftTurnsTheOtherWay()
     {
         NetworkPlayer me = JoinAsClient("me", "DOG");
