@@ -48,7 +48,7 @@ public class Toast : MonoBehaviour, IPointerDownHandler
     public void SetToast(Sprite sprite, string textKey)
     {
         if (sprite != null) this.sprite = sprite;
-        image.sprite = sprite;
+        image.sprite = this.sprite;
         SetToast(textKey);
     }
 

@@ -73,7 +73,8 @@ public class Toaster : MonoBehaviour {
 
     private static Toast CreateToast(string name)
     {
-        Toaster toaster = GameObject.FindWithTag("Toaster").GetComponent<Toaster>();
+        GameObject instance = GameObject.FindWithTag("Toaster");
+        Toaster toaster = instance != null ? instance.GetComponent<Toaster>() : null;
         if (toaster != null)
         {
             Toast toast = Instantiate(toaster.toastPrefab).GetComponent<Toast>();

@@ -22,7 +22,7 @@ namespace DUCK.Crypto
                 algorithm.Key = ConvertToKeyBytes(algorithm, password);
 
                 byte[] textBytes = Encoding.UTF8.GetBytes(plainText);
-                ICryptoTransform transform = algorithm.CreateEncryptor();
+                using ICryptoTransform transform = algorithm.CreateEncryptor();
                 byte[] encryptedBytes = transform.TransformFinalBlock(textBytes, 0, textBytes.Length);
 
                 AESEncryptedText w = new AESEncryptedText();
@@ -43,7 +43,7 @@ namespace DUCK.Crypto
             {
                 byte[] iv_ = Convert.FromBase64String(iv);
                 byte[] encryptedBytes = Convert.FromBase64String(encryptedText);
-                ICryptoTransform transform = algorithm.CreateDecryptor(ConvertToKeyBytes(algorithm, password), iv_);
+                using ICryptoTransform transform = algorithm.CreateDecryptor(ConvertToKeyBytes(algorithm, password), iv_);
 
                 byte[] textBytes = transform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
                 return Encoding.UTF8.GetString(textBytes);
