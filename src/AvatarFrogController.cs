@@ -11,7 +11,7 @@ public class AvatarFrogController : AvatarInterface
     private float bubbleCounter = 0;
     private float bubbleCounterMax = (float)Math.PI;
     private float bubbleDefaultYScale;
-    private float Pi2 = (float)Math.PI / 2f, f3Pi4 = (float)Math.PI * (3f / 4f);
+    private float halfPi = (float)Math.PI / 2f, threeQuarterPi = (float)Math.PI * (3f / 4f);
 
     private void Awake()
     {
@@ -44,7 +44,7 @@ public class AvatarFrogController : AvatarInterface
 
             // The counter falls from pi: above 3pi/4 it grows (t from 0 to pi/2), between pi/2 and
             // 3pi/4 it holds full size, below pi/2 it shrinks back.
-            float t = (bubbleCounter > Pi2) ? ((bubbleCounter > f3Pi4) ? (((float)Math.PI - bubbleCounter) * 2) : Pi2) : bubbleCounter;
+            float t = (bubbleCounter > halfPi) ? ((bubbleCounter > threeQuarterPi) ? (((float)Math.PI - bubbleCounter) * 2) : halfPi) : bubbleCounter;
             // The added 0.001 keeps the Y scale from reaching zero.
             float distance = Mathf.Sin(t) * (bubbleDefaultYScale) + 0.001f;
             frogBubble.localScale = new Vector3(frogBubble.localScale.x, distance, frogBubble.localScale.z);

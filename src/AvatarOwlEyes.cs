@@ -16,9 +16,9 @@ public class AvatarOwlEyes : MonoBehaviour
             // Half the change goes to each eye; the right eye's X is clamped to 0.18 through
             // 0.2425 and the left eye mirrors it.
             float distance = (value - eyeDistance) / 2f;
-            var righteyeLocalPos = rightEye.transform.localPosition;
-            rightEye.transform.localPosition = new Vector3(Mathf.Min(0.2425f, Mathf.Max(0.18f, righteyeLocalPos.x + distance)), righteyeLocalPos.y, righteyeLocalPos.z);
-            leftEye.transform.localPosition = new Vector3(-rightEye.transform.localPosition.x, righteyeLocalPos.y, righteyeLocalPos.z);
+            var rightEyeLocalPos = rightEye.transform.localPosition;
+            rightEye.transform.localPosition = new Vector3(Mathf.Min(0.2425f, Mathf.Max(0.18f, rightEyeLocalPos.x + distance)), rightEyeLocalPos.y, rightEyeLocalPos.z);
+            leftEye.transform.localPosition = new Vector3(-rightEye.transform.localPosition.x, rightEyeLocalPos.y, rightEyeLocalPos.z);
             // The stored value is kept even when the clamp stops the eyes moving, so it can differ
             // from the real spacing.
             eyeDistance = value;

@@ -71,12 +71,12 @@ public class StreamOverlayCompanionController : MonoBehaviour
 
     public void Test()
     {
-        string password = "192.168.0.27:7777";
-        string plaintext = "REBFN";
-        SimpleAESEncryption.AESEncryptedText encryptedText = SimpleAESEncryption.Encrypt(password, plaintext);
+        string plainText = "192.168.0.27:7777";
+        string password = "REBFN";
+        SimpleAESEncryption.AESEncryptedText encryptedText = SimpleAESEncryption.Encrypt(plainText, password);
         Debug.Log(encryptedText.EncryptedText);
         Debug.Log(encryptedText.IV);
-        string decryptedText = SimpleAESEncryption.Decrypt(encryptedText.EncryptedText, encryptedText.IV, plaintext);
+        string decryptedText = SimpleAESEncryption.Decrypt(encryptedText.EncryptedText, encryptedText.IV, password);
         Debug.Log(decryptedText);
     }
 
@@ -179,15 +179,15 @@ public class StreamOverlayCompanionController : MonoBehaviour
             Debug.Log(encryptedText);
             string iv = message.Substring(separator);
             Debug.Log(iv);
-            string password = SimpleAESEncryption.Decrypt(encryptedText, iv, code);
-            Debug.Log("!!! " + ownViewerName + " !!! " + password);
+            string address = SimpleAESEncryption.Decrypt(encryptedText, iv, code);
+            Debug.Log("!!! " + ownViewerName + " !!! " + address);
 
             UNetTransport transport = NetworkManager.Singleton.GetComponent<UNetTransport>();
-            separator = password.LastIndexOf(":");
+            separator = address.LastIndexOf(":");
             Debug.Log("!!! " + separator);
-            transport.ConnectAddress = password.Substring(0, separator);
+            transport.ConnectAddress = address.Substring(0, separator);
             Debug.Log("!!! " + transport.ConnectAddress);
-            transport.ConnectPort = int.Parse(password.Substring(separator + 1));
+            transport.ConnectPort = int.Parse(address.Substring(separator + 1));
             Debug.Log("!!! " + transport.ConnectAddress + " !!! " + transport.ConnectPort);
             NetworkManager.Singleton.NetworkConfig.ConnectionData = Encoding.ASCII.GetBytes(ownViewerName);
             Toaster.Toast("Starting connecting to Stream Overlay server.");

@@ -25,10 +25,10 @@ namespace DUCK.Crypto
                 using ICryptoTransform transform = algorithm.CreateEncryptor();
                 byte[] encryptedBytes = transform.TransformFinalBlock(textBytes, 0, textBytes.Length);
 
-                AESEncryptedText w = new AESEncryptedText();
-                w.IV = Convert.ToBase64String(algorithm.IV);
-                w.EncryptedText = Convert.ToBase64String(encryptedBytes);
-                return w;
+                AESEncryptedText result = new AESEncryptedText();
+                result.IV = Convert.ToBase64String(algorithm.IV);
+                result.EncryptedText = Convert.ToBase64String(encryptedBytes);
+                return result;
             }
         }
 
@@ -41,9 +41,9 @@ namespace DUCK.Crypto
         {
             using (Aes algorithm = Aes.Create())
             {
-                byte[] iv_ = Convert.FromBase64String(iv);
+                byte[] ivBytes = Convert.FromBase64String(iv);
                 byte[] encryptedBytes = Convert.FromBase64String(encryptedText);
-                using ICryptoTransform transform = algorithm.CreateDecryptor(ConvertToKeyBytes(algorithm, password), iv_);
+                using ICryptoTransform transform = algorithm.CreateDecryptor(ConvertToKeyBytes(algorithm, password), ivBytes);
 
                 byte[] textBytes = transform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
                 return Encoding.UTF8.GetString(textBytes);
