@@ -46,7 +46,7 @@ public class AvatarFrogController : AvatarInterface
             // 3pi/4 it holds full size, below pi/2 it shrinks back.
             float t = (bubbleCounter > halfPi) ? ((bubbleCounter > threeQuarterPi) ? (((float)Math.PI - bubbleCounter) * 2) : halfPi) : bubbleCounter;
             // The added 0.001 keeps the Y scale from reaching zero.
-            float distance = Mathf.Sin(t) * (bubbleDefaultYScale) + 0.001f;
+            float distance = Mathf.Sin(t) * bubbleDefaultYScale + 0.001f;
             frogBubble.localScale = new Vector3(frogBubble.localScale.x, distance, frogBubble.localScale.z);
         }
         else

@@ -76,7 +76,7 @@ public class AvatarOwlController : AvatarInterface
 
             // The sine rises to 1 but is capped at 0.15, so the owl rises quickly, holds raised
             // for most of the cycle, then settles.
-            currentHeight = Mathf.Min(0.15f, Mathf.Sin(standUpCounter) * 1f);
+            currentHeight = Mathf.Min(0.15f, Mathf.Sin(standUpCounter));
         }
         else
         {
@@ -112,7 +112,7 @@ public class AvatarOwlController : AvatarInterface
         eyes.transform.localScale -= new Vector3(age * 0.1f, age * 0.1f, age * 0.1f);
         // Changing EyeDistance moves both eyes apart by half the change each, within the clamp of
         // the eyes controller.
-        eyesController.EyeDistance += (age / 12f);
+        eyesController.EyeDistance += age / 12f;
         beak.transform.localScale += new Vector3(age * 0.2f, age * 0.5f, age * 0.2f);
         feet.transform.Translate(new Vector3(0, -age * 1.25f, 0), transform);
         feet.transform.localScale += new Vector3(age * 0.65f, age * 0.65f, age * 0.65f);

@@ -107,7 +107,7 @@ public class NetworkPlayer : NetworkBehaviour
                 }
                 else
                 {
-                    avatar.localScale = Vector3.one * scale.Value;
+                    avatar.localScale = scaleVector;
                 }
 
                 if (boxCollider != null) boxCollider.transform.localScale = scaleVector;

@@ -63,7 +63,7 @@ public class NetworkPlayerController : MonoBehaviour
         yield return 0;
         yield return 0;
 
-        Rect rect = nameContainer.GetComponent<RectTransform>().rect;
+        Rect rect = nameContainer.rect;
         nameContainer.GetComponent<NameContainer>().SetColliderSize(rect);
     }
 
@@ -147,7 +147,7 @@ public class NetworkPlayerController : MonoBehaviour
                 colliderHolder.transform.SetParent(networkPlayer.transform);
                 colliderHolder.transform.localPosition = Vector3.zero;
                 colliderHolder.transform.localEulerAngles = Vector3.zero;
-                customBoxCollider = (BoxCollider)colliderHolder.AddComponent(typeof(BoxCollider));
+                customBoxCollider = colliderHolder.AddComponent<BoxCollider>();
             }
 
             customBoxCollider.center = networkPlayer.boxCollider.center;

@@ -148,9 +148,9 @@ public class StreamOverlayCompanionController : MonoBehaviour
         }
         else
         {
-            codeTimer.color = Color.Lerp(Color.red, Color.black, time / (float)half);
+            codeTimer.color = Color.Lerp(Color.red, Color.black, time / half);
         }
-        codeTimer.fontSize = 18 + (int)((1.0f - time / (float)codeTime) * 12.0f);
+        codeTimer.fontSize = 18 + (int)((1.0f - time / codeTime) * 12.0f);
         codeTimer.text = Mathf.Ceil(time).ToString();
     }
 

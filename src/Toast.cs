@@ -22,8 +22,8 @@ public class Toast : MonoBehaviour, IPointerDownHandler
 
     void Awake()
     {
-        image = transform.GetChild(0).gameObject.GetComponent<Image>();
-        text = transform.GetChild(1).GetChild(0).gameObject.GetComponent<Text>();
+        image = transform.GetChild(0).GetComponent<Image>();
+        text = transform.GetChild(1).GetChild(0).GetComponent<Text>();
         sprite = image.sprite;
         LayoutElement imageLayoutElement = image.GetComponent<LayoutElement>();
         preferredHeightTarget = imageLayoutElement.preferredHeight;

@@ -83,7 +83,7 @@ public class Toaster : MonoBehaviour {
             RectTransform rect = toast.GetComponent<RectTransform>();
             rect.localScale = Vector3.one;
             rect.localRotation = Quaternion.identity;
-            rect.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+            rect.localPosition = Vector3.zero;
             toaster.toasts.Add(toast);
             if (toaster.toasts.Count > MAX_TOAST_NUMBER)
             {
