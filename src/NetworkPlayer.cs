@@ -1,8 +1,6 @@
 using UnityEngine;
 using MLAPI;
 using MLAPI.NetworkVariable;
-using MLAPI.Serialization;
-using MLAPI.Logging;
 
 /// <summary>
 /// The server fills these network variables; pure clients react to changes through the delegates.

@@ -141,17 +141,3 @@ namespace MLAPI.Connection
         public NetworkObject PlayerObject;
     }
 }
-
-namespace MLAPI.Serialization
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace MLAPI.Logging
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
