@@ -111,9 +111,9 @@ public class NetworkPlayerInput : MonoBehaviour
         float length = networkPlayer.boxCollider.transform.localScale.y * networkPlayer.boxCollider.size.y / 2 - 0.01f;
         float distance = networkPlayer.boxCollider.transform.localScale.x * networkPlayer.boxCollider.size.x / 2 + 0.01f;
         Vector3 position = transform.position + Vector3.Scale(networkPlayer.boxCollider.transform.localScale, networkPlayer.boxCollider.center);
-        for (float left = -length; left <= length; left += length)
+        for (float offset = -length; offset <= length; offset += length)
         {
-            if (Physics.Raycast(position + Vector3.down * left, direction, distance)) return true;
+            if (Physics.Raycast(position + Vector3.down * offset, direction, distance)) return true;
             if (length <= 0f) break;
         }
         return false;
@@ -127,9 +127,9 @@ public class NetworkPlayerInput : MonoBehaviour
         // The extra 0.1 lets the player count as grounded slightly above a surface.
         float distance = networkPlayer.boxCollider.transform.localScale.y * networkPlayer.boxCollider.size.y / 2 + 0.1f;
         Vector3 position = transform.position + Vector3.Scale(networkPlayer.boxCollider.transform.localScale, networkPlayer.boxCollider.center);
-        for (float left = -length; left <= length; left += length)
+        for (float offset = -length; offset <= length; offset += length)
         {
-            if (Physics.Raycast(position + Vector3.left * left, direction, distance)) return true;
+            if (Physics.Raycast(position + Vector3.left * offset, direction, distance)) return true;
             if (length <= 0f) break;
         }
         return false;

@@ -7,17 +7,17 @@ public class UtilString
 {
     public static string[] Chop(string value, int length)
     {
-        int index = value.Length;
-        int numberCount = (index + length - 1) / length;
+        int remaining = value.Length;
+        int chunkCount = (remaining + length - 1) / length;
 
-        string[] text = new string[numberCount];
-        for (int i = 0; i < numberCount; i++)
+        string[] chunks = new string[chunkCount];
+        for (int i = 0; i < chunkCount; i++)
         {
-            text[i] = value.Substring(i * length, Mathf.Min(length, index));
-            index -= length;
+            chunks[i] = value.Substring(i * length, Mathf.Min(length, remaining));
+            remaining -= length;
         }
 
-        return text;
+        return chunks;
     }
 
     // Return text with first letter upper, rest text lower
